@@ -92,7 +92,7 @@ namespace JallaRia
 
         static void Highscore()
         {
-            string connectionString = "Server=localhost;Port=6033;Database=db_space_invaders;UserId=root;Password=your_password;";
+            string connectionString = "Server=localhost;Port=6033;Database=db_space_invaders;UserId=root;Password=YOUR_PASSWORD;";
             using (MySqlConnection connection = new MySqlConnection(connectionString))
             {
                 try
@@ -110,7 +110,7 @@ namespace JallaRia
                                 {
                                     int id = reader.GetInt32("idJoueur");
                                     string nickname = reader.GetString("jouPseudo");
-                                    int score = reader.GetInt32("Score");
+                                    int score = reader.GetInt32("jouNombrePoints");
                                     Console.WriteLine(string.Format("ID: {0}, Nickname: {1}, Score: {2}", id, nickname, score));
 
                                 }
