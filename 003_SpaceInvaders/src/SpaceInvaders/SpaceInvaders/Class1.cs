@@ -56,6 +56,7 @@ namespace SpaceInvaders
         private tir _tir;
 
         public int score = 0;
+        private bool partieEnCours = true;
 
         public jeu(ennemi ennemi, vaisseau vaisseau)
         {
@@ -66,7 +67,7 @@ namespace SpaceInvaders
         public void Start()
         {
             Console.CursorVisible = false;
-            while (true)
+            while (partieEnCours)
             {
                 
                 Update();
@@ -104,8 +105,7 @@ namespace SpaceInvaders
                         InitiateProjectile();
                         break;
                     case ConsoleKey.Escape:
-                        Menu menu = new Menu();
-                        menu.Start();
+                        partieEnCours = false;
                         break;
                 }
             }
