@@ -1,0 +1,48 @@
+using System.Text.RegularExpressions;
+using SpaceInvaders;
+using Xunit;
+using static SpicyInvaders.Tests.Terminal;
+
+namespace SpicyInvaders.Tests
+{
+    public class Tests002
+    {
+        [Fact]
+        public void LeMenuPasseDuHautAQuitterEtFinit()
+        {
+            using var terminal = new Terminal("JallaRia");
+            terminal.Attendre("5. Quitter");
+            terminal.Envoyer(Haut + Entree);
+            Assert.True(terminal.Finit());
+        }
+
+        [Fact]
+        public void JouerMontreLeJeu()
+        {
+            using var terminal = new Terminal("JallaRia");
+            terminal.Attendre("5. Quitter");
+            terminal.Envoyer(Entree);
+            terminal.Attendre(() => terminal.DerniereImage().Contains("■") && terminal.DerniereImage().Contains("▲"), "le jeu");
+        }
+
+        [Fact]
+        public void HighscoreListeLesJoueurs()
+        {
+            Joueurs.Effacer("essai002");
+            new Menu.DatabaseConnection().SaveScore("essai002alice", 12);
+            new Menu.DatabaseConnection().SaveScore("essai002bob", 34);
+            try
+            {
+                using var terminal = new Terminal("JallaRia");
+                terminal.Attendre("5. Quitter");
+                terminal.Envoyer(Bas + Bas + Entree);
+                terminal.Attendre(() => Regex.IsMatch(Texte(terminal.Sortie), @"ID: \d+, Nickname: essai002alice, Score: 12\n")
+                    && Regex.IsMatch(Texte(terminal.Sortie), @"ID: \d+, Nickname: essai002bob, Score: 34\n"), "les deux joueurs");
+            }
+            finally
+            {
+                Joueurs.Effacer("essai002");
+            }
+        }
+    }
+}
