@@ -70,7 +70,7 @@ namespace SpicyInvaders.Tests
             }
         }
 
-        private static string Console(Action action)
+        private static string Ecrit(Action action)
         {
             var ecrit = new StringWriter();
             var avant = System.Console.Out;
@@ -89,7 +89,7 @@ namespace SpicyInvaders.Tests
         [Fact]
         public void TestConnectionDitConnexionOK()
         {
-            Assert.Equal("Connexion OK", Console(() => new Menu.DatabaseConnection().TestConnection()));
+            Assert.Equal("Connexion OK", Ecrit(() => new Menu.DatabaseConnection().TestConnection()));
         }
 
         [Fact]
@@ -98,9 +98,9 @@ namespace SpicyInvaders.Tests
             var connexion = new Menu.DatabaseConnection();
             connexion.connectionString = connexion.connectionString.Replace("Port=6033", "Port=1");
 
-            Assert.StartsWith("Erreur ", Console(() => connexion.TestConnection()));
+            Assert.StartsWith("Erreur ", Ecrit(() => connexion.TestConnection()));
             var highscores = new System.Collections.Generic.List<(string, int)>();
-            Assert.StartsWith("Erreur ", Console(() => highscores = connexion.GetTop5Highscores()));
+            Assert.StartsWith("Erreur ", Ecrit(() => highscores = connexion.GetTop5Highscores()));
             Assert.Empty(highscores);
         }
 
