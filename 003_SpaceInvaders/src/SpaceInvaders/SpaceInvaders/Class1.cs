@@ -115,7 +115,7 @@ namespace SpaceInvaders
         {
             if (_tir == null || _tir.tirActivé == false)
             {
-                _tir = new tir(_vaisseau.X + 1, _vaisseau.Y - 1);
+                _tir = new tir(Math.Min(_vaisseau.X + 1, Console.WindowWidth - 1), _vaisseau.Y - 1);
                 _tir.tirActivé = true;
             }
         }
