@@ -152,6 +152,10 @@ namespace JallaRia
                     {
                         // disparar
                     }
+                    else if (keyInfo.Key == ConsoleKey.Escape)
+                    {
+                        return;
+                    }
                 }
                 UpdateEnemyPosition();
                 System.Threading.Thread.Sleep(15);

@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using System.Threading;
 using SpaceInvaders;
 using Xunit;
 using static SpicyInvaders.Tests.Terminal;
@@ -17,12 +18,19 @@ namespace SpicyInvaders.Tests
         }
 
         [Fact]
-        public void JouerMontreLeJeu()
+        public void JouerMontreLeJeuEtEchapRamèneAuMenu()
         {
             using var terminal = new Terminal("JallaRia");
             terminal.Attendre("5. Quitter");
             terminal.Envoyer(Entree);
             terminal.Attendre(() => terminal.DerniereImage().Contains("■") && terminal.DerniereImage().Contains("▲"), "le jeu");
+
+            // Échap finit la partie : l'écran ne bouge plus, et une touche ramène au menu
+            terminal.Envoyer(Echap);
+            int taille = 0;
+            terminal.Attendre(() => { taille = terminal.Sortie.Length; Thread.Sleep(500); return terminal.Sortie.Length == taille; }, "la fin de la partie");
+            terminal.Envoyer(Entree);
+            terminal.Attendre("5. Quitter", taille);
         }
 
         [Fact]
