@@ -83,7 +83,7 @@ namespace SpaceInvaders
 
             _ennemi.positionNouvelle();
 
-            MettreAJouerTir();
+            MettreAJourTir();
         }
 
         private void GérerEntrée()
@@ -120,7 +120,7 @@ namespace SpaceInvaders
             }
         }
         
-        private void MettreAJouerTir()
+        private void MettreAJourTir()
         {
             if (_tir != null && _tir.tirActivé)
             {
